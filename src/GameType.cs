@@ -1,0 +1,52 @@
+/// <summary>
+/// Values follow declaration order from GAME_NORMAL = 0, so inserting or reordering entries
+/// renumbers every later variant.
+/// </summary>
+public enum GameType
+{
+	GAME_NORMAL,
+	GAME_WORLD,
+	GAME_SHORT,
+	GAME_ANIM,
+	GAME_SHORT_BIG,
+	GAME_COLOR,
+	GAME_POWERUP,
+	GAME_NO_CROSSPROMO,
+	GAME_REVIVE_MONEY,
+	GAME_MORE_COLORS,
+	GAME_SHOP,
+	GAME_NEW_BLOCKS,
+	GAME_PLUS_UI,
+	GAME_CHALLENGES,
+	GAME_SHOP_NEW,
+	GAME_NEW_RANDOM,
+	GAME_POSITIVE_DEATH,
+	GAME_BG_PICTURE,
+	GAME_NEW_UI,
+	GAME_NEW_GP,
+	GAME_END_INTERSTITIAL,
+	GAME_REWARD_LVL,
+	GAME_SHAKE,
+	GAME_EASIER,
+	GAME_REWARD_EACH,
+	GAME_REWARD_2,
+	GAME_REWARD_5,
+	GAME_ONBOARD,
+	GAME_ACHIV_SKINS,
+	GAME_WOF,
+	GAME_WOF_RL_2,
+	GAME_WOF_RL_5,
+	GAME_SMOOTHER_PLT,
+	GAME_GRAD_BAR,
+	GAME_NEW_RECORD,
+	GAME_SHAKE_BREAK,
+	GAME_SHAKE_DEATH,
+	GAME_COINS,
+	GAME_T_ROAD,
+	GAME_T_ROAD_COINS,
+	GAME_NEW_SKIN_CONDITIONS,
+	/// <summary>
+	/// Equals the variant count (41 here), so add new variants above it.
+	/// </summary>
+	GAME_TYPE_MAX
+}

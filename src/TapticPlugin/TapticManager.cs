@@ -1,0 +1,36 @@
+namespace TapticPlugin {
+    /// <summary>
+    /// The native hooks are empty bodies, so every call does nothing and IsSupport always returns
+    /// false. Callers should check IsSupport before relying on haptics.
+    /// </summary>
+    public static class TapticManager {
+        public static void Notification (NotificationFeedback feedback) {
+            _unityTapticNotification((int)feedback);
+        }
+
+        public static void Impact (ImpactFeedback feedback) {
+            _unityTapticImpact((int)feedback);
+        }
+
+        public static void Selection() {
+            _unityTapticSelection();
+        }
+
+        public static bool IsSupport() {
+            return _unityTapticIsSupport();
+        }
+
+        private static void _unityTapticNotification (int type) {
+        }
+
+        private static void _unityTapticSelection() {
+        }
+
+        private static void _unityTapticImpact (int style) {
+        }
+
+        private static bool _unityTapticIsSupport() {
+            return false;
+        }
+    }
+}
