@@ -1,0 +1,13 @@
+namespace TapticPlugin {
+    public enum NotificationFeedback {
+        Success,
+        Warning,
+        Error
+    }
+
+    public enum ImpactFeedback {
+        Light,
+        Medium,
+        Heavy
+    }
+}
