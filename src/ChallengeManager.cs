@@ -171,10 +171,10 @@ public class ChallengeManager : BaseGameManager<ChallengeManager>
 
     public bool isChallengeDone(int challengeId)
     {
-        // In the skin-conditions game, ids above 3 are answered by SkinAchievementManager with the
-        // id shifted by one. All other ids use the stored done flag.
+        // In the skin-conditions game, ids from 3 up (skins 4 and up) are answered by
+        // SkinAchievementManager with the id shifted by one. All other ids use the stored done flag.
         if (mc.Instance.gameId == GameType.GAME_NEW_SKIN_CONDITIONS)
-            if (challengeId > 3)
+            if (challengeId >= 3)
                 return SkinAchievementManager.instance.IsChallengeDone(challengeId + 1);
         return challengeDone[challengeId];
     }

@@ -108,6 +108,7 @@ public class SideScrollPanel : MonoBehaviour {
 		// SMenu_Splash.
 		baseItemIndex = PlayerPrefs.GetInt("SMenu_" + skinType, 0);
 		actualItemIndex = baseItemIndex;
+		targeteCoordX = baseItemIndex * -250.0f;
 		applyButton.SetActive(buttons[appliedItemIndex].IsUnblocked());
 		closeButton.SetActive(!applyButton.activeInHierarchy);
 

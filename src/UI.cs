@@ -253,7 +253,7 @@ public class UI : BaseSceneManager<UI>
 
         popUp.ShowPopUp(null, BaseGameManager<LocalizationManager>.GetInstance().GetString("SKIN_UNLOCKED"), description, id + 1);
 
-        BaseGameManager<ChallengeManager>.GetInstance().challengeRewarded[id] = true;
+        BaseGameManager<ChallengeManager>.GetInstance().ClaimReward(id);
         isNewCative = true;
 
         PlayerPrefs.Save();

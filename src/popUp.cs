@@ -41,6 +41,8 @@ public class popUp : MonoBehaviour
         BuyButton.transform.GetChild(3).gameObject.SetActive(!isPurchaseAvailable);
         BuyButton.SetActive(true);
         callerButton = button;
+        if (spriteId != -1)
+            sprite.sprite = sprites[spriteId];
 
         if (this.Ok)
         {
