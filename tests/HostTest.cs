@@ -45,9 +45,22 @@ public abstract class HostTest : IDisposable
         foreach (string command in commands) Program.Run(command);
     }
 
+    /// <summary>Runs the commands and gives back what was printed meanwhile.</summary>
+    protected static string Output(params string[] commands)
+    {
+        TextWriter previous = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { Run(commands); }
+        finally { Console.SetOut(previous); }
+        return output.ToString();
+    }
+
     protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 
     protected static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    protected static string Balance { get { return UI.Instance.currencyBlock.transform.GetChild(2).GetComponent<UnityEngine.UI.Text>().text; } }
 
     protected static ChallengeManager Challenges { get { return BaseGameManager<ChallengeManager>.GetInstance(); } }
 
@@ -57,6 +70,6 @@ public abstract class HostTest : IDisposable
     {
         Assert.Empty(EngineHost.Errors);
         EngineHost.Reset();
-        Directory.Delete(data, true);
+        if (Directory.Exists(data)) Directory.Delete(data, true);
     }
 }
