@@ -131,9 +131,6 @@ public class ChallengeMapManager : MonoBehaviour
             loopList.Add(newLoop);
         }
 
-        if (sessionLoopToFly > 1)
-            firstLoopContainer.gameObject.SetActive(false);
-
         for (int i = 0; i < loopList.Count; i++)
         {
             Transform currLoop = loopList[i].transform;
@@ -162,6 +159,9 @@ public class ChallengeMapManager : MonoBehaviour
                 }
             }
         }
+
+        if (sessionLoopToFly > 1)
+            firstLoopContainer.gameObject.SetActive(false);
 
         // Target height is level × -3.5, so level 20 gives -70.
         nextUncompleteStageCoordY = actualStage * -3.5f;
