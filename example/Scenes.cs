@@ -49,7 +49,7 @@ public static class Scenes
 
     static void BuildGame()
     {
-        Camera camera = Add<Camera>("Main Camera", null, true, 0f, 0f);
+        Camera camera = Add<Camera>("Main Camera", null);
         camera.gameObject.tag = "MainCamera";
         Transform canvas = Add<Canvas>("Canvas", null).transform;
 
@@ -283,7 +283,7 @@ public static class Scenes
     {
         ChallengeMapManager map = Add<ChallengeMapManager>("ChallengeMapManager", null);
         Transform ball = Make("Ball", map.transform, true, 0f, 3f).transform;
-        CMapCameraController follow = Add<CMapCameraController>("Main Camera", null, true, 0f, 0f);
+        CMapCameraController follow = Add<CMapCameraController>("Main Camera", null);
         follow.transform.localPosition = new Vector3(0f, 0f, -10f);
         follow.gameObject.tag = "MainCamera";
         follow.gameObject.AddComponent<Camera>();
