@@ -213,14 +213,15 @@ public class ChallengeManager : BaseGameManager<ChallengeManager>
     }
 
     /// <summary>
-    /// Writes only this one done flag to PlayerPrefs and leaves challengeUnlocked as it was.
+    /// Writes only this one done flag to PlayerPrefs (in the skin-conditions game also the
+    /// achievement flag that isChallengeDone reads) and leaves challengeUnlocked as it was.
     /// </summary>
     public void SetChallengeStatus(int challengeId, bool isDone)
     {
         challengeDone[challengeId] = isDone;
         PlayerPrefs.SetInt("challengeDone" + challengeId, isDone ? 1 : 0);
         if (mc.Instance.gameId == GameType.GAME_NEW_SKIN_CONDITIONS)
-            SkinAchievementManager.instance.ResetData();
+            SkinAchievementManager.instance.SetChallengeStatus(challengeId + 1, isDone);
     }
 }
 

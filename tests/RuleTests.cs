@@ -124,11 +124,16 @@ public class RuleTests : HostTest
     public void SkinAchievementsMeetTheirTargetsAndTheOneBounceRule()
     {
         PlayerPrefs.SetInt("SC_TenAccelerators", 3);
+        PlayerPrefs.SetInt("currency", 1000);
         Start(GameType.GAME_NEW_SKIN_CONDITIONS);
         SkinAchievementManager a = SkinAchievementManager.instance;
         Run("click UI ShopClicked", "click Ball5 Clicked");
         Assert.Equal(0.3f, Find<ShopButton>("Ball5").transform.GetChild(4).GetComponent<Image>().fillAmount, 4);
         Assert.Equal("3 / 10", Find<Text>("Score").text);
+        Run("click PopUp BuySkin");
+        Assert.True(a.IsChallengeDone(5) && Challenges.isChallengeDone(4));
+        Assert.Equal(5, SkinManager.Instance.currentSkin);
+        Assert.Equal(3, PlayerPrefs.GetInt("SC_TenAccelerators"));
         for (int i = 0; i < 29; i++) a.IncreaseValue(SkinChallenge.ThirtyLevel);
         a.IncreaseValue(SkinChallenge.BonusLevelWithoutTouch);
         a.IncreaseValue(SkinChallenge.BonusLevelWithoutTouch);
