@@ -15,7 +15,7 @@ public class TrophiesRoadManager : MonoBehaviour {
 
 	RectTransform panelTransform;
 	/// <summary>
-	/// These are the pointer stops for the six levels of one road cycle, with one extra stop past
+	/// These are the pointer stops for the five levels of one road cycle, with one extra stop past
 	/// the last level.
 	/// </summary>
 	readonly float[] pointCoordsX = { -700.0f, -340.0f, -208.0f, -76.0f, 61.0f, 230.0f };
@@ -47,9 +47,9 @@ public class TrophiesRoadManager : MonoBehaviour {
 	}
 
 	IEnumerator PointerStepCoroutine() {
-		// Level 1 maps to stop 0, and the stops repeat every 6 levels. Index 5 would read
-		// pointCoordsX[6] when stepping, which is out of range.
-		int basePointIndex = ((Base.currentLevel - 1) % 6);
+		// Level 1 maps to stop 0, and the stops repeat every 5 levels, so the step never reads
+		// past the last stop.
+		int basePointIndex = ((Base.currentLevel - 1) % 5);
 
 		pointerTransform.anchoredPosition = new Vector2(pointCoordsX[basePointIndex], pointerTransform.anchoredPosition.y);
 		float t = 0.0f;

@@ -266,7 +266,7 @@ public class JobTests : HostTest
     [Fact]
     public void TrophyRoadStepsToTheGiftAndCoversTheScreen()
     {
-        PlayerPrefs.SetInt("currentLevel", 5);
+        PlayerPrefs.SetInt("currentLevel", 10);
         Start(GameType.GAME_T_ROAD_COINS);
         Run("key T", "wait 3");
         TrophiesRoadManager road = TrophiesRoadManager.instance;
@@ -275,6 +275,11 @@ public class JobTests : HostTest
         Assert.Equal("OPN", road.giftAnimator.trigger);
         Assert.Equal(3000f, road.transitionOverlayRect.sizeDelta.x);
         Assert.True(road.isPresentationFinished);
+        PlayerPrefs.SetInt("currentLevel", 6);
+        Restart(GameType.GAME_T_ROAD_COINS);
+        Run("key T", "wait 3");
+        Assert.Equal(-340f, TrophiesRoadManager.instance.pointerTransform.anchoredPosition.x);
+        Assert.True(TrophiesRoadManager.instance.isPresentationFinished);
     }
 
     [Fact]
