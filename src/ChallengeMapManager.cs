@@ -122,9 +122,9 @@ public class ChallengeMapManager : MonoBehaviour
 
         List<GameObject> loopList = new List<GameObject>();
         loopList.Add(firstLoopContainer.gameObject);
-        // Adds at most two loops, the ones just before the current loop. Each sits 105 units
-        // lower, which is 30 stages × 3.5. For loop 5, i = 3 and 4 place them at -420 and -525.
-        for (int i = sessionLoopToFly >= 2 ? sessionLoopToFly - 2 : 0; i < sessionLoopToFly; i++)
+        // Adds every loop after the first up to the current one, so each stage's index is its level.
+        // Each sits 105 units lower, which is 30 stages × 3.5. For loop 5, i = 4 places it at -525.
+        for (int i = 0; i < sessionLoopToFly; i++)
         {
             GameObject newLoop = Instantiate(loopPrefab, transform);
             newLoop.transform.localPosition = new Vector3(0f, -105f * (i + 1), 0f);

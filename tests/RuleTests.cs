@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Type = ChallengeManager.ChallengeType;
@@ -206,6 +207,15 @@ public class RuleTests : HostTest
         Run("click UI OpenChallengeMap", "frames 2");
         Assert.False(Shown("Loop"));
         Assert.Equal(90, Find<Transform>("StageNumbers").childCount);
+        Run("wait 4", "tap");
+        PlayerPrefs.SetInt("currentLevel", 95);
+        Run("click UI OpenChallengeMap", "wait 4");
+        Assert.Equal(120, Find<Transform>("StageNumbers").childCount);
+        Assert.Equal(-332.5f, Find<Transform>("Ball").localPosition.y);
+        Assert.Equal(-332.5f, Find<Transform>("Outline").position.y);
+        Run("tap");
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.Equal(95, PlayerPrefs.GetInt("currentLevel"));
     }
 
     [Fact]
