@@ -109,7 +109,7 @@ public class SideScrollPanel : MonoBehaviour {
 		baseItemIndex = PlayerPrefs.GetInt("SMenu_" + skinType, 0);
 		actualItemIndex = baseItemIndex;
 		targeteCoordX = baseItemIndex * -250.0f;
-		applyButton.SetActive(buttons[appliedItemIndex].IsUnblocked());
+		applyButton.SetActive(buttons[baseItemIndex].IsUnblocked());
 		closeButton.SetActive(!applyButton.activeInHierarchy);
 
 		for (int i = 0; i < buttons.Count; i++) {

@@ -213,7 +213,10 @@ public class UI : BaseSceneManager<UI>
             reviveBlockCoins.SetActive(false);
         }
         else
+        {
+            buyCoinsButton.SetActive(false);
             reviveBlockCoins.SetActive(true);
+        }
         
         reviveText.SetActive(!VoodooSauce.IsPremium());
         reviveBlock.SetActive(true);
@@ -304,7 +307,7 @@ public class UI : BaseSceneManager<UI>
         VoodooSauce.HideCrossPromo();
         if (restoreButton.activeInHierarchy)
         {
-            noadsButton.SetActive(true);
+            noadsButton.SetActive(!VoodooSauce.IsPremium());
             restoreButton.SetActive(false);
             soundButton.SetActive(false);
             shopButton.SetActive(true);
@@ -683,7 +686,7 @@ public class UI : BaseSceneManager<UI>
 
         shopButton.SetActive(true);
         settingsButton.SetActive(true);
-        noadsButton.SetActive(true);
+        noadsButton.SetActive(!VoodooSauce.IsPremium());
 
         currencyBlock.SetActive(false);
     }
@@ -764,6 +767,7 @@ public class UI : BaseSceneManager<UI>
         }
 
         coinRect.gameObject.SetActive(false);
+        coinRect.anchoredPosition = basePoint;
         
         coinsIncrementText.text = newCoinsValue.ToString();
         // Each landed coin enlarges the main coin by 20%. LateUpdate eases it back to
