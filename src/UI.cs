@@ -358,6 +358,7 @@ public class UI : BaseSceneManager<UI>
             }
             else
             {
+                 buyCoinsButton.SetActive(false);
                  reviveBlockCoins.SetActive(true);
             }           
         }
